@@ -1,0 +1,90 @@
+using System;
+namespace MARRS
+{
+    /// <summary>
+    /// A segment kept as start, end, unit direction and length.
+    /// </summary>
+    class Line
+    {
+        private Vector _start;
+        private Vector _end;
+
+        private Vector _normal;
+        private double _length;
+
+        public Line()
+        {
+            _start = new Vector(0, 0, 0);
+            _end = new Vector(0, 0, 0);
+
+            _normal = new Vector(0, 0, 0);
+
+            updateNormal();
+            updateLength();
+        }
+
+        public Line(Vector start, Vector end)
+        {
+            // Start and end are copied so the caller's vectors are not aliased.
+            _start = new Vector(start);
+            _end = new Vector(end);
+
+            _normal = new Vector(0, 0, 0);
+            
+
+            updateNormal();
+            updateLength();
+        }
+
+        /// <summary>
+        /// Builds the end from a direction and length; the normal ends up scaled to length rather
+        /// than unit.
+        /// </summary>
+        public Line(Vector start, Vector normal, double length)
+        {
+            _start = new Vector(start);
+
+           
+            _normal = new Vector(normal);
+            _end = new Vector(0, 0, 0);
+
+            _normal.Normalize();
+            _length = length;
+            _normal.Multiply(_length);
+            _end = _start.Sum(_normal);
+
+
+        }
+
+        //Accessors
+        public Vector getStart() { return (_start); }
+        public Vector getEnd() { return (_end); }
+        public Vector getNormal() { return (_normal); }
+        public double getLength() { return (_length); }
+
+        /// <summary>
+        /// The data array is shared with the argument, so later changes to it move this point
+        /// without updating normal or length.
+        /// </summary>
+        public void setStart(Vector start) { _start.data = start.data; updateNormal(); updateLength(); }
+        public void setEnd(Vector end) { _end.data = end.data; updateNormal(); updateLength(); }
+
+        public void setNormal(Vector normal)
+        {
+            _normal.data = normal.data;
+            _normal.Normalize();
+            _normal.Multiply(_length);
+            _end = _start.Sum(_normal);
+        }
+
+        private void updateNormal()
+        {
+            // Zero-length lines normalize a zero vector.
+            _normal = _end.Subtract(_start);
+            _normal.Normalize();
+        }
+
+        private void updateLength() { _length = GeometricFunctions.distance(_start, _end); }
+
+    }
+}
