@@ -1,4 +1,3 @@
-using MARRS.Resx;
 using System;
 using System.IO;
 

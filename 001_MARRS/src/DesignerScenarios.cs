@@ -24,13 +24,17 @@ namespace MARRS
 		}
 
 		/// <summary>
-		/// choiceIndex is never set from microphoneLabel, so it stays 0, the loop condition stays
-		/// true and this method never returns once called.
+		/// The pattern names in choice order, omni (1) to figure-8 (6).
+		/// </summary>
+		public static readonly string[] PolarPatternNames = { "Omni", "Sub Cardioid", "Cardioid", "Super Cardioid", "Hyper Cardioid", "Figure 8" };
+
+		/// <summary>
+		/// choiceIndex is the label's place in PolarPatternNames, counted from 1.
 		/// </summary>
 		public static double userPolarPatternChoice(string microphoneLabel)
 		{
 			bool isValidChoice = true;
-			int choiceIndex = 0;
+			int choiceIndex = Array.IndexOf(PolarPatternNames, microphoneLabel) + 1;
 
 			do
 			{
