@@ -59,11 +59,10 @@ namespace MARRS
             g = random.Next(256);
             b = random.Next(256);
 
-            // mixer.R is a double in 0..1 while r is 0..255, so this sum mixes scales; the result
-            // still fits 0..255.
-            r = (int)((r + mixer.R) / 2);
-            g = (int)((g + mixer.G) / 2);
-            b = (int)((b + mixer.B) / 2);
+            // mixer.R is a double in 0..1, so it is brought to the 0..255 scale of r first.
+            r = (int)((r + mixer.R * 255) / 2);
+            g = (int)((g + mixer.G * 255) / 2);
+            b = (int)((b + mixer.B * 255) / 2);
         }
     }
 }
