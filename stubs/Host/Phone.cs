@@ -43,6 +43,8 @@ namespace MARRS.Host
             Device.Info = new HostDeviceInfo(display.Width, display.Height, display.Density);
             Device.SetIdiom(Math.Min(WidthDip, HeightDip) > 720 ? TargetIdiom.Tablet : TargetIdiom.Phone);
             _current = this;
+            // The app's local data folder exists on a phone.
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 
             // As MainActivity: the typeface is read from the font file's data, then the App starts.
             using (SKTypeface system = SKTypeface.FromFamilyName("DejaVu Sans"))
@@ -77,7 +79,6 @@ namespace MARRS.Host
             _services = new HostPlatformServices();
             Device.PlatformServices = _services;
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
-            Directory.CreateDirectory(Path.GetDirectoryName(Constants.DatabasePath));
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, args) =>
             {
                 _current.Dialogs.Add(args.Title + ": " + args.Message);
