@@ -316,7 +316,7 @@ namespace MARRS
             SelectValue(_micHeightPicker, _micParams.micHeight);
 
             _presetLabel = NewLabel("Preset");
-            _presetPicker = new CustomPicker("Preset", "", _baseFontSize, false);
+            _presetPicker = new CustomPicker("Preset", "", _baseFontSize, true);
             _savePresetButton = new CustomTriggerButton("+");
             _deletePresetButton = new CustomTriggerButton("-");
             _isAutoPitchSwitch = new CustomSwitch("Auto pitch", _baseFontSize);

@@ -4,7 +4,7 @@
 //   pick X Y N           tap the picker there and choose its item N
 //   drag X1 Y1 X2 Y2     a touch drag
 //   answer TEXT          the reply to the next prompt
-//   shot FILE            write the screenshot now
+//   shot FILE            write the screenshot now, and print the visible texts
 using System;
 using System.Globalization;
 using System.IO;
@@ -30,15 +30,20 @@ namespace MARRS.Host
                     case "pick": phone.Pick(number(1), number(2), (int)number(3)); break;
                     case "drag": phone.Drag(number(1), number(2), number(3), number(4)); break;
                     case "answer": phone.Answer(line.Substring("answer".Length).Trim()); break;
-                    case "shot": phone.Screenshot(words[1]); Console.WriteLine("wrote " + words[1]); break;
+                    case "shot": Show(phone, words[1]); break;
                     default: throw new FormatException("Unknown action: " + line);
                 }
             }
-            phone.Screenshot("screen.png");
-            Console.WriteLine("wrote screen.png");
+            Show(phone, "screen.png");
+            return 0;
+        }
+
+        private static void Show(Phone phone, string file)
+        {
+            phone.Screenshot(file);
+            Console.WriteLine("wrote " + file);
             foreach (var (text, bounds) in phone.Texts())
                 Console.WriteLine($"text: {text.Replace("\n", " ")} @ {bounds.X:0} {bounds.Y:0} {bounds.Width:0}x{bounds.Height:0}");
-            return 0;
         }
     }
 }

@@ -43,6 +43,8 @@ namespace MARRS.Tests
 
             Phone again = TestPhone.Start(dataFolder: _folder);
             Assert.Equal(new[] { "ORTF" }, again.Get<CustomPicker>("_presetPicker").Items);
+            again.Choose("_presetPicker", "ORTF");
+            Assert.Equal(0.17, again.Array().micSpacing);
         }
 
         [Fact]
