@@ -782,8 +782,9 @@ namespace MARRS
             using (var fillPaint = new SKPaint { Style = SKPaintStyle.Fill, IsAntialias = true })
             using (var strokePaint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = 3, IsAntialias = true })
             using (var textPaint = new SKPaint { Color = AppColors.accentLight.ToSKColor(), Typeface = App.Typeface, IsAntialias = true, TextAlign = SKTextAlign.Center })
+            using (var roomPaint = new SKPaint { Color = AppColors.baseColor.ToSKColor() })
             {
-                canvas.DrawRect(0, 0, side, side, new SKPaint { Color = AppColors.baseColor.ToSKColor() });
+                canvas.DrawRect(0, 0, side, side, roomPaint);
                 for (int metre = 0; metre <= _roomSize; metre++)
                 {
                     canvas.DrawLine(metre * perMetre, 0, metre * perMetre, side, gridPaint);
