@@ -386,7 +386,6 @@ namespace MARRS
                 _sourceCount = _srcNumPicker.SelectedIndex + 1;
                 _selectedSource = Math.Min(_selectedSource, _sourceCount - 1);
                 SetItems(_srcPicker, Range(1, _sourceCount, 1, "0"));
-                UpdateSources();
                 OnSourceChanged(-1);
             };
             _srcPicker.OnItemChange += (s, e) =>
@@ -470,7 +469,6 @@ namespace MARRS
                 SetItems(_micSpacingPicker, SpacingItems());
                 SetItems(_firstPicker, DistanceItems());
                 SetItems(_thirdPicker, HeightItems());
-                UpdateSources();
                 OnArrayChanged();
             };
             _isAutoModeSwitch.Toggled += (s, e) =>
