@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using MARRS.Host;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
@@ -156,6 +157,20 @@ namespace MARRS.Tests
             coords.UpdateRoomSize(20, 10, 1000);
             Assert.Equal(Math.Sqrt(17), coords.GetRadiusM(0), 9);
             Assert.Equal(500 - Math.Sqrt(17) * 50 * Math.Sin(Math.Atan(0.25)), coords.GetXPixCenter(0), 6);
+        }
+
+        [Fact]
+        public void SourceColoursArePulledHalfwayTowardsTheMixer()
+        {
+            MethodInfo genColor = typeof(AppColors).GetMethod("genColor", BindingFlags.Static | BindingFlags.NonPublic);
+            Func<string, int> channel = name => (int)typeof(AppColors).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            for (int i = 0; i < 20; i++)
+            {
+                genColor.Invoke(null, new object[] { Color.White });
+                Assert.All(new[] { "r", "g", "b" }, name => Assert.InRange(channel(name), 127, 255));
+                genColor.Invoke(null, new object[] { Color.Black });
+                Assert.All(new[] { "r", "g", "b" }, name => Assert.InRange(channel(name), 0, 127));
+            }
         }
     }
 }
