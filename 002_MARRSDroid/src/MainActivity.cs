@@ -15,7 +15,7 @@ namespace MARRS.Droid {
 	/// Orientation and ScreenSize changes don't recreate the activity, so OnCreate doesn't rerun
 	/// and the pixel sizes stay as they were at launch.
 	/// </summary>
-	[Activity(Label = "MARRS", Icon = "@drawable/marrs_icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Unspecified)]
+	[Activity(Label = "MARRS", Icon = "@drawable/marrs_icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Unspecified)]
 	public class MainActivity : FormsAppCompatActivity {
 
 		protected override void OnCreate(Bundle savedInstanceState) {
