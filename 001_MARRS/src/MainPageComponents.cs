@@ -366,7 +366,7 @@ namespace MARRS
 
         private IEnumerable<string> SpacingItems()
         {
-            return _isLargeSetupSwitch?.IsToggled == true ? Range(0, 9.9, 0.1, "0.0") : Range(0, 0.99, 0.01, "0.00");
+            return _isLargeSetupSwitch.IsToggled ? Range(0, 9.9, 0.1, "0.0") : Range(0, 0.99, 0.01, "0.00");
         }
 
         private IEnumerable<string> DistanceItems()
