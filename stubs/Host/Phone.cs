@@ -110,7 +110,7 @@ namespace MARRS.Host
 
         /// <summary>
         /// Enables every element as its renderer would, then lays the page out at the display
-        /// size; canvases repaint as their size is allocated.
+        /// size; canvases repaint as their size is allocated, and the app repaints them on change.
         /// </summary>
         public void Relayout()
         {
@@ -133,8 +133,6 @@ namespace MARRS.Host
                         page.ForceLayout();
                 }
             }
-            foreach (SKCanvasView view in Tree(Page).OfType<SKCanvasView>())
-                view.InvalidateSurface();
         }
 
         private void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)
