@@ -725,8 +725,6 @@ namespace MARRS
             {
                 if (newAzimuth <= quad1TopAngle)
                 {
-                    // Between 90 and 180 degrees the cosine is negative, so the radius from the
-                    // lower branch comes out negative here.
                     radius = _micPixY / Math.Cos(newAzimuth * Math.PI / 180);
                 }
                 else
@@ -740,11 +738,11 @@ namespace MARRS
             {
                 if (newAzimuth <= quad2TopAngle)
                 {
-                    radius = (MaxPixelLength - _micPixX) / Math.Cos(newAzimuth * Math.PI / 180);
+                    radius = (MaxPixelLength - _micPixX) / Math.Abs(Math.Cos(newAzimuth * Math.PI / 180));
                 }
                 else
                 {
-                    radius = _micPixY / Math.Cos(newAzimuth * Math.PI / 180);
+                    radius = _micPixY / Math.Abs(Math.Cos(newAzimuth * Math.PI / 180));
                 }
             }
 

@@ -175,14 +175,14 @@ namespace MARRS
                     perceivedAngle = (absoluteICTD + earthIsFlatIdentifier / (17.0d * pickOneAndNoOne) * absoluteICLD + (earthIsFlatIdentifier / 2)) * (2 * theta / (3 * earthIsFlatIdentifier));
                 }
 
-                // Ensures that the image angle stays within 45 degrees in either direction
-                if (perceivedAngle > 45)
+                // Ensures that the image angle stays within theta degrees in either direction
+                if (perceivedAngle > theta)
                 {
-                    perceivedAngle = 45;
+                    perceivedAngle = theta;
                 }
-                else if (perceivedAngle < -45)
+                else if (perceivedAngle < -theta)
                 {
-                    perceivedAngle = -45;
+                    perceivedAngle = -theta;
                 }
 
                 // Applies the negative sign to appropriately signify angle location once all calculations have been made.
@@ -256,22 +256,20 @@ namespace MARRS
         /// <summary>
         /// Level difference still needed once the given time difference is applied; ICTD is first
         /// capped at the time difference that alone would reach the angle, so the result is not
-        /// negative for positive angles.
+        /// negative. Like findICTD and findICLD it depends on the size of the angle, not its side.
         /// </summary>
         public static double findICLD_ICTD(double theta, double angle, double ICTD)
         {
             ICTD = Math.Abs(ICTD);
             double ICLD = 0;
             double sourceTheta = Math.Abs(theta);
-            double alpha = angle;
+            double alpha = Math.Abs(angle);
 
             if (Math.Abs(angle) > sourceTheta)
             {
                 alpha = sourceTheta;
             }
 
-            // The upper test uses the signed alpha, so negative angles always take this cap; with
-            // negative alpha its cap is also negative.
             if (alpha <= 2.0d * sourceTheta / 3.0d && ICTD > 2.5d / 100.0d * Math.Abs(30.0d * alpha / sourceTheta) )
             {
                 ICTD = 2.5d / 100.0d * Math.Abs(30.0d * alpha / sourceTheta);
@@ -320,7 +318,7 @@ namespace MARRS
 
         /// <summary>
         /// Widens the pair symmetrically in 0.1 mm steps until the path difference, in ms, reaches
-        /// ICTD. The loop has no upper bound, so it never returns if the target cannot be reached.
+        /// ICTD. Like findMaxSpacing2 it stops at 50 m if the target cannot be reached.
         /// </summary>
         public static double findMaxSpacing(Source source, double micHeight, double ICTD)
         {
@@ -336,7 +334,7 @@ namespace MARRS
             double step = .0001;
 
             // in meters
-            while (!foundMatch)
+            while (!foundMatch && currentSpacing < 50)
             {
                 leftTrialSourceLine = source.getPosition().Subtract(leftTrial);
                 rightTrialSourceLine = source.getPosition().Subtract(rightTrial);

@@ -228,6 +228,7 @@ namespace MARRS
             for (int i = -1; i < 33; i++)
             {
                 UpdateMicParam(i);
+                UpdateSingleSource(i);
             }
             UpdateGraph();
         }
@@ -249,8 +250,7 @@ namespace MARRS
         public void updateMicHeight(double height)
         {
             _internalParameters.micHeight = height;
-            UpdateMicParam(-1);
-            UpdateGraph();
+            updateMicParameters(_internalParameters);
         }
         #endregion
 

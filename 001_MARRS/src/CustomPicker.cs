@@ -53,6 +53,7 @@ namespace MARRS {
 		/// throws.
 		/// </summary>
 		public CustomPicker(List<string> pickerValues, int selectedValue, string title, double fontSize, bool allowFocusOnDisabled) {
+			_unit = "";
 			_allowFocusOnDisabled = allowFocusOnDisabled;
 
 			_label = new Label() {

@@ -78,12 +78,12 @@ namespace MARRS
             SKSurface surface = args.Surface;
             SKCanvas canvas = surface.Canvas;
 
-            // The top inset uses the width-based margin, so on a 200x100 surface the rectangle
-            // sits 20 from the top but 10 from the bottom.
+            // Top and bottom insets follow the height, the sides the width, so the rectangle stays
+            // centred on any surface.
             float bottomMargin = info.Height * 0.1F;
             float sideMargin = info.Width * 0.1F;
 
-            SKRect rect = new SKRect(sideMargin, sideMargin,
+            SKRect rect = new SKRect(sideMargin, bottomMargin,
                 info.Width - sideMargin, info.Height - bottomMargin);
 
             // Clearing first removes the previous frame, so the filled square from a tap

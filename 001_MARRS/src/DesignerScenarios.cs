@@ -43,8 +43,9 @@ namespace MARRS
                 //Loop until valid choice made
 				if (choiceIndex < 1 || choiceIndex > 6)
 				{
-					//Invalid choice
+					//Invalid choice: an unknown label falls to omni, as the switch's default does
 					isValidChoice = false;
+					choiceIndex = 1;
 
                 };
 

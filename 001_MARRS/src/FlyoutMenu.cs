@@ -51,21 +51,20 @@ namespace MARRS
 			Grid.SetRowSpan(_background, 3);
 
 			var tap = new TapGestureRecognizer();
-			// One recognizer is shared by all labels, so the sender tells them apart; an event
-			// with no subscriber throws here.
+			// One recognizer is shared by all labels, so the sender tells them apart.
 			tap.Tapped += delegate (object sender, EventArgs e)
 			{
 				if (sender.Equals(_sourceView))
 				{
-					OnSourceClick(this, EventArgs.Empty);
+					OnSourceClick?.Invoke(this, EventArgs.Empty);
 				}
 				if (sender.Equals(_graphView))
 				{
-					OnGraphClick(this, EventArgs.Empty);
+					OnGraphClick?.Invoke(this, EventArgs.Empty);
 				}
 				if (sender.Equals(_about))
 				{
-					OnAboutClick(this, EventArgs.Empty);
+					OnAboutClick?.Invoke(this, EventArgs.Empty);
 				}
 			};
 			_sourceView.GestureRecognizers.Add(tap);
@@ -76,11 +75,12 @@ namespace MARRS
 		}
 
 		/// <summary>
-		/// Only the row layout is rebuilt here; labels keep the font size they were built with.
+		/// The labels take the new size and the row layout is rebuilt.
 		/// </summary>
 		public void ChangeFontSize(double newFontSize)
 		{
 			_fontSize = newFontSize;
+			_sourceView.FontSize = _graphView.FontSize = _about.FontSize = _fontSize;
 			BuildGrid();
 		}
 

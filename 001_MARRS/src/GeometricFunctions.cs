@@ -31,8 +31,6 @@ namespace MARRS
 
         public static double degToRad(double degrees)
 		{
-            // M_1_180 is a rounded 1/180, so results differ from the exact value in about the
-            // ninth digit.
             return degrees * M_1_180 * Math.PI;
 		}
 
@@ -41,7 +39,7 @@ namespace MARRS
 			return radians / Math.PI * 180.0;
 		}
 
-        public const double M_1_180 = 0.00555555556;
+        public const double M_1_180 = 1.0 / 180.0;
 
 		//Translation
 		public static void translate(Vector vec, double x, double y, double z)
@@ -173,9 +171,7 @@ namespace MARRS
 		{
 			//Multiply 3x3 matrix with 3x1 matrix, return new x, new y, new z
 			Vector row0 = new Vector(Math.Cos(angle), -(Math.Sin(angle)), 0);
-			// This sign differs from rotateZ(double...), which uses +sin in the second row; the
-			// two overloads do not match.
-			Vector row1 = new Vector(-(Math.Sin(angle)), Math.Cos(angle), 0);
+			Vector row1 = new Vector(Math.Sin(angle), Math.Cos(angle), 0);
 			Vector row2 = new Vector(0, 0, 1);
 
 			//Matrix row multiplication
@@ -191,7 +187,7 @@ namespace MARRS
 		{
 			//Multiply 3x3 matrix with 3x1 matrix, return new x, new y, new z
 			Vector row0 = new Vector(Math.Cos(angle), -(Math.Sin(angle)), 0);
-			Vector row1 = new Vector(-(Math.Sin(angle)), Math.Cos(angle), 0);
+			Vector row1 = new Vector(Math.Sin(angle), Math.Cos(angle), 0);
 			Vector row2 = new Vector(0, 0, 1);
 
 			//Matrix row multiplication
@@ -240,10 +236,7 @@ namespace MARRS
             return azimuth;
         }
 
-        /// <summary>
-        /// Its parameters are passed by value, so the results never reach the caller.
-        /// </summary>
-        public static void VectorToAngles(Vector vecIn, double destAzimuth, double destElevation)
+        public static void VectorToAngles(Vector vecIn, out double destAzimuth, out double destElevation)
 		{
             destElevation = Math.Asin(vecIn.data[1]);
             destAzimuth = VectorToAzimuth(vecIn);
@@ -320,9 +313,7 @@ namespace MARRS
             public zRotationMatrix(double angle)
 			{
                 this.row0 = new Vector(Math.Cos(angle), -(Math.Sin(angle)), 0);
-                // The same row sign as rotateZ(Vector) and likewise differs from the array
-                // version.
-                this.row1 = new Vector(-(Math.Sin(angle)), Math.Cos(angle), 0);
+                this.row1 = new Vector(Math.Sin(angle), Math.Cos(angle), 0);
 				this.row2 = new Vector(0, 0, 1);
 			}
 

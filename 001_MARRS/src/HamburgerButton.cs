@@ -28,8 +28,7 @@ namespace MARRS
             var tap = new TapGestureRecognizer();
             tap.Tapped += delegate (object sender, EventArgs e)
             {
-                // Throws if nothing is subscribed to OnClick.
-                OnClick(this, EventArgs.Empty);
+                OnClick?.Invoke(this, EventArgs.Empty);
             };
             _canvasView.GestureRecognizers.Add(tap);
             

@@ -37,8 +37,8 @@ namespace MARRS
         }
 
         /// <summary>
-        /// Builds the end from a direction and length; the normal ends up scaled to length rather
-        /// than unit.
+        /// Builds the end from a direction and length; the normal is kept unit, as in the other
+        /// constructors.
         /// </summary>
         public Line(Vector start, Vector normal, double length)
         {
@@ -50,9 +50,9 @@ namespace MARRS
 
             _normal.Normalize();
             _length = length;
-            _normal.Multiply(_length);
-            _end = _start.Sum(_normal);
-
+            Vector scaled = new Vector(_normal);
+            scaled.Multiply(_length);
+            _end = _start.Sum(scaled);
 
         }
 
@@ -63,18 +63,18 @@ namespace MARRS
         public double getLength() { return (_length); }
 
         /// <summary>
-        /// The data array is shared with the argument, so later changes to it move this point
-        /// without updating normal or length.
+        /// The point is copied, so later changes to the argument do not move this line.
         /// </summary>
-        public void setStart(Vector start) { _start.data = start.data; updateNormal(); updateLength(); }
-        public void setEnd(Vector end) { _end.data = end.data; updateNormal(); updateLength(); }
+        public void setStart(Vector start) { _start = new Vector(start); updateNormal(); updateLength(); }
+        public void setEnd(Vector end) { _end = new Vector(end); updateNormal(); updateLength(); }
 
         public void setNormal(Vector normal)
         {
-            _normal.data = normal.data;
+            _normal = new Vector(normal);
             _normal.Normalize();
-            _normal.Multiply(_length);
-            _end = _start.Sum(_normal);
+            Vector scaled = new Vector(_normal);
+            scaled.Multiply(_length);
+            _end = _start.Sum(scaled);
         }
 
         private void updateNormal()

@@ -64,12 +64,21 @@ namespace MARRS
                 // The angle label and picker are moved back into perceivedViewPanelGrid, because
                 // the graph handler places them in graphControlGrid. A view can have only one
                 // parent at a time.
-                perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
-                perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
-                // After re-parenting, the mic rows are rebuilt in manual layout. Auto mode is not
-                // restored here.
+                if (!_isAuto)
+                {
+                    perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
+                    perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+                }
+                // After re-parenting, the mic rows are rebuilt in the layout of the current mode.
                 CreateMicConfigGrid();
-                FillManualLayout();
+                if (_isAuto)
+                {
+                    FillAutoLayout();
+                }
+                else
+                {
+                    FillManualLayout();
+                }
             };
             // Graph view handler. Graph view has no auto-mode layout, so auto mode is switched off
             // first. Toggling the switch may also run that switch's handler before the rebuild

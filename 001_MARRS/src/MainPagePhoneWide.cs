@@ -53,11 +53,21 @@ namespace MARRS
                 graphControlGrid.IsVisible = false;
                 // These go back into the perceived panel at columns 0 and 1, matching the
                 // manual-mode column widths from CreatePerceivedViewGrid.
-                perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
-                perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+                if (!_isAuto)
+                {
+                    perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
+                    perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+                }
 
                 CreateMicConfigGrid();
-                FillManualLayout();
+                if (_isAuto)
+                {
+                    FillAutoLayout();
+                }
+                else
+                {
+                    FillManualLayout();
+                }
             };
             _flyoutMenu.OnGraphClick += (s, e) =>
             {

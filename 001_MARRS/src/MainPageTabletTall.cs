@@ -63,13 +63,23 @@ namespace MARRS
 
         // In the source view, the speaker angle label and picker sit in the perceived-position
         // panel. PopulateGraphConfigGrid only places them in graphControlGrid for the graph view.
-        perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
-        perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+        if (!_isAuto)
+        {
+          perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
+          perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+        }
 
         // These three calls depend on _isSourceView, so they run after the grid has been rebuilt.
         CreateMicConfigGrid();
         CreateGraphControlGrid();
-        FillManualLayout();
+        if (_isAuto)
+        {
+          FillAutoLayout();
+        }
+        else
+        {
+          FillManualLayout();
+        }
       };
 
       _flyoutMenu.OnGraphClick += (s, e) =>

@@ -56,16 +56,26 @@ namespace MARRS
 
 				panelGrid.IsVisible = true;
 
-				perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
-				perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+				if (!_isAuto)
+				{
+					perceivedViewPanelGrid.Children.Add(_lsAngleLabel, 0, 0);
+					perceivedViewPanelGrid.Children.Add(_lsAnglePicker, 1, 0);
+				}
 
 				// Order matters: CreateMicConfigGrid clears the mic grids and sets their rows and
-				// columns for the current view, and FillManualLayout then places children into
+				// columns for the current view, and the fill for the mode then places children into
 				// those cells. BuildSourceViewGrid must run first because it sets _isSourceView,
 				// which both of these read.
 				CreateMicConfigGrid();
 				CreateGraphControlGrid();
-				FillManualLayout();
+				if (_isAuto)
+				{
+					FillAutoLayout();
+				}
+				else
+				{
+					FillManualLayout();
+				}
 			};
 
 
@@ -861,11 +871,11 @@ namespace MARRS
 		{
 			if (_isSourceView)
 			{
-				graphControlGrid.Children.Add(_micDistanceLabel, 0, 0);
-				graphControlGrid.Children.Add(_micDistancePicker, 1, 0);
+				graphControlGrid.Children.Add(_micDistanceLabel, 2, 0);
+				graphControlGrid.Children.Add(_micDistancePicker, 3, 0);
 
-				graphControlGrid.Children.Add(_graphViewLabel, 2, 0);
-				graphControlGrid.Children.Add(_graphViewPicker, 3, 0);
+				graphControlGrid.Children.Add(_graphViewLabel, 0, 0);
+				graphControlGrid.Children.Add(_graphViewPicker, 1, 0);
 
 				graphControlGrid.Children.Add(_srcHeightLabel, 4, 0);
 				graphControlGrid.Children.Add(_srcHeightPicker, 5, 0);

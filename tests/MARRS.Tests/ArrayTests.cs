@@ -1,4 +1,6 @@
+using System;
 using System.Globalization;
+using System.Threading.Tasks;
 using MARRS.Host;
 using Xamarin.Forms;
 using Xunit;
@@ -104,7 +106,7 @@ namespace MARRS.Tests
         }
 
         [Fact]
-        public void PatternNamesReturnTheirConstants()
+        public async Task PatternNamesReturnTheirConstants()
         {
             Assert.Equal(AudioMath.POLAR_PATTERN_OMNI, DesignerScenarios.userPolarPatternChoice("Omni"));
             Assert.Equal(AudioMath.POLAR_PATTERN_SUB_CARDIOID, DesignerScenarios.userPolarPatternChoice("Sub Cardioid"));
@@ -112,6 +114,77 @@ namespace MARRS.Tests
             Assert.Equal(AudioMath.POLAR_PATTERN_SUPER_CARDIOID, DesignerScenarios.userPolarPatternChoice("Super Cardioid"));
             Assert.Equal(AudioMath.POLAR_PATTERN_HYPER_CARDIOID, DesignerScenarios.userPolarPatternChoice("Hyper Cardioid"));
             Assert.Equal(AudioMath.POLAR_PATTERN_FIGURE_8, DesignerScenarios.userPolarPatternChoice("Figure 8"));
+            // An unknown name falls to omni instead of looping for ever.
+            var unknown = Task.Run(() => DesignerScenarios.userPolarPatternChoice("omni"));
+            Assert.Same(unknown, await Task.WhenAny(unknown, Task.Delay(TimeSpan.FromSeconds(10))));
+            Assert.Equal(AudioMath.POLAR_PATTERN_OMNI, await unknown);
+        }
+
+        [Fact]
+        public void ArrayChangesReachEveryComputedSource()
+        {
+            var array = new MicArrayParameters { micSpacing = 0.3, micHeight = 1, angleBtwMics = 90, leftPolarPattern = 0.5, rightPolarPattern = 0.5, lsTheta = 30 };
+            var backEnd = new BackEnd(array);
+            backEnd.updateSrcPosition(0, 3, -30, 1);
+            Action assertAsFresh = () =>
+            {
+                var fresh = new BackEnd(array);
+                fresh.updateSrcPosition(0, 3, -30, 1);
+                Assert.Equal(fresh.GetICTD(0), backEnd.GetICTD(0), 9);
+                Assert.Equal(fresh.GetICLD(0), backEnd.GetICLD(0), 9);
+                Assert.Equal(fresh.GetPercievedAngle(0), backEnd.GetPercievedAngle(0), 9);
+            };
+
+            array.micSpacing = 0.6;
+            array.angleBtwMics = 120;
+            backEnd.updateMicParameters(array);
+            assertAsFresh();
+
+            array.micHeight = 2;
+            backEnd.updateMicHeight(2);
+            assertAsFresh();
+        }
+
+        [Fact]
+        public void ZRotationsTurnVectorsAlike()
+        {
+            double angle = GeometricFunctions.degToRad(30);
+            double[] expected = GeometricFunctions.rotateZ(1, 2, 3, angle);
+            Assert.Equal(Math.Sqrt(14), new Vector(expected[0], expected[1], expected[2]).Length(), 9);
+
+            var inPlace = new Vector(1, 2, 3);
+            GeometricFunctions.rotateZ(inPlace, angle);
+            foreach (Vector turned in new[] { inPlace, GeometricFunctions.rotateZnew(new Vector(1, 2, 3), angle),
+                new GeometricFunctions.zRotationMatrix(angle).applyToVector(new Vector(1, 2, 3)) })
+            {
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(expected[i], turned.data[i], 9);
+            }
+        }
+
+        [Fact]
+        public void VectorToAnglesGivesItsResults()
+        {
+            GeometricFunctions.VectorToAngles(GeometricFunctions.anglesToVector(0.5, 0.25), out double azimuth, out double elevation);
+
+            Assert.Equal(0.5, azimuth, 9);
+            Assert.Equal(0.25, elevation, 9);
+        }
+
+        [Fact]
+        public void LinesKeepAUnitNormalOfTheirOwn()
+        {
+            var line = new Line(new Vector(1, 0, 0), new Vector(0, 3, 4), 10);
+            Assert.Equal(new[] { 1.0, 6, 8 }, line.getEnd().data);
+            Assert.Equal(new[] { 0, 0.6, 0.8 }, line.getNormal().data);
+
+            var normal = new Vector(0, 0, 2);
+            line.setNormal(normal);
+            Assert.Equal(new[] { 1.0, 0, 10 }, line.getEnd().data);
+            Assert.Equal(new[] { 0.0, 0, 1 }, line.getNormal().data);
+            Assert.Equal(new[] { 0.0, 0, 2 }, normal.data);
+            normal.SetZ(-2);
+            Assert.Equal(new[] { 0.0, 0, 1 }, line.getNormal().data);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Threading.Tasks;
 using MARRS.Host;
 using Xamarin.Forms;
 using Xunit;
@@ -127,6 +128,27 @@ namespace MARRS.Tests
             var left = new Microphone(new Vector(0, 1, 0), new Vector(-Math.Sin(half), 0, Math.Cos(half)), 0.5);
             var right = new Microphone(new Vector(0, 1, 0), new Vector(Math.Sin(half), 0, Math.Cos(half)), 0.5);
             Assert.Equal(AudioMath.findICLD(30, 20), AudioMath.calcLevelDifference(source, left, right), 1);
+        }
+
+        [Fact]
+        public void LevelDifferenceNeedsOnlyTheSizeOfTheAngle()
+        {
+            // Inside two thirds of theta, beyond it, and beyond theta; a large ICTD takes each cap.
+            foreach (double angle in new[] { 10.0, 25, 40 })
+            {
+                Assert.Equal(AudioMath.findICLD_ICTD(30, angle, 0.4), AudioMath.findICLD_ICTD(30, -angle, 0.4), 9);
+                Assert.Equal(AudioMath.findICLD_ICTD(30, angle, 2), AudioMath.findICLD_ICTD(30, -angle, 2), 9);
+                Assert.Equal(AudioMath.findICLD(30, -angle), AudioMath.findICLD_ICTD(30, -angle, 0), 9);
+            }
+        }
+
+        [Fact]
+        public async Task SpacingSearchEndsWhenNoSpacingReachesTheTime()
+        {
+            var search = Task.Run(() => AudioMath.findMaxSpacing(new Source(0, 0, 3), 0, 0.5));
+
+            Assert.Same(search, await Task.WhenAny(search, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.InRange(await search, 49.9, 50.1);
         }
 
         [Fact]

@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using MARRS.Host;
 using SkiaSharp.Views.Forms;
+using Uniforms.Misc;
 using Xamarin.Forms;
 using Xunit;
 
@@ -45,6 +48,42 @@ namespace MARRS.Tests
             phone.Tap(phone.Texts().First(t => t.Text == "ABOUT MARRS").Bounds.Center.X, phone.Texts().First(t => t.Text == "ABOUT MARRS").Bounds.Center.Y);
             Assert.False(menu.IsVisible);
             Assert.Contains(phone.Dialogs, d => d.StartsWith("MARRS:") && d.Contains("Version 1.0.0"));
+            // The menu's text takes the page's size.
+            Assert.Equal(phone.Get<double>("_baseFontSize"), MenuLabel(menu, "_about").FontSize);
+        }
+
+        private static Label MenuLabel(FlyoutMenu menu, string name) =>
+            (Label)typeof(FlyoutMenu).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+
+        [Fact]
+        public void TapsWithNoSubscriberDoNothing()
+        {
+            TestPhone.Start();
+            var menu = new FlyoutMenu();
+            foreach (string name in new[] { "_sourceView", "_graphView", "_about" })
+            {
+                Label label = MenuLabel(menu, name);
+                ((TapGestureRecognizer)label.GestureRecognizers[0]).SendTapped(label);
+            }
+
+            var button = new HamburgerButton();
+            var canvas = (View)button.Content;
+            ((TapGestureRecognizer)canvas.GestureRecognizers[0]).SendTapped(canvas);
+        }
+
+        [Fact]
+        public void TabletWideGraphBarFitsItsTexts()
+        {
+            Phone phone = TestPhone.Start(TestPhone.TabletWide);
+            double fontSize = phone.Get<double>("_baseFontSize");
+
+            foreach (string name in new[] { "_graphViewLabel", "_micDistanceLabel" })
+            {
+                Label label = phone.Get<Label>(name);
+                Assert.True(label.Width >= TextUtils.GetTextSize(label.Text, 1000, fontSize).Width, name + " is clipped");
+            }
+            var graph = phone.Get<CustomPicker>("_graphViewPicker");
+            Assert.True(graph.Width >= TextUtils.GetTextSize("Loc. Curve", 1000, fontSize).Width + 20, "the graph picker is clipped");
         }
 
         [Fact]

@@ -141,6 +141,17 @@ namespace MARRS.Tests
         }
 
         [Fact]
+        public void RoomLimitBehindTheArrayIsAPositiveRadius()
+        {
+            var data = new AppData();
+            foreach (double azimuth in new[] { 120.0, -170 })
+            {
+                Assert.True(data.GetMaxRadiusPX(azimuth) > 0);
+                Assert.Equal(data.GetMaxRadiusM(azimuth), data.PixelToMeter(data.GetMaxRadiusPX(azimuth)), 9);
+            }
+        }
+
+        [Fact]
         public void MovingTheListenerKeepsSourcesWhereTheyStand()
         {
             var coords = new ObjectCoordinates(2);
