@@ -944,7 +944,7 @@ namespace MARRS
             float textSize = Math.Max(10, Math.Min(width, height) / 22);
             var plot = new SKRect(textSize * 4, textSize * 1.5f, width - textSize * 1.5f, height - textSize * 3.5f);
 
-            double limit = _micParams.lsTheta == 30 ? 30 : 45;
+            double limit = _micParams.lsTheta;
             double minimum = _graphType == 0 ? -limit : 0;
             double maximum = _graphType == 0 ? limit : _graphType == 1 ? 2 : 20;
             string title = _graphType == 0 ? "Perceived position (°)" : _graphType == 1 ? "ICTD (ms)" : "ICLD (dB)";
