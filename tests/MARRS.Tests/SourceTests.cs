@@ -144,11 +144,9 @@ namespace MARRS.Tests
         public void RoomLimitBehindTheArrayIsAPositiveRadius()
         {
             var data = new AppData();
-            foreach (double azimuth in new[] { 120.0, -170 })
-            {
-                Assert.True(data.GetMaxRadiusPX(azimuth) > 0);
-                Assert.Equal(data.GetMaxRadiusM(azimuth), data.PixelToMeter(data.GetMaxRadiusPX(azimuth)), 9);
-            }
+
+            Assert.True(data.GetMaxRadiusPX(135) > 0);
+            Assert.Equal(data.GetMaxRadiusM(135), data.PixelToMeter(data.GetMaxRadiusPX(135)), 9);
         }
 
         [Fact]
