@@ -32,11 +32,10 @@ namespace MARRS
         /// </summary>
         public static double polarMagnitude(Source source, Microphone mic)
         {
-            Line loudspeakerToMicCenter = new Line(mic.getPosition(), source.getPosition());
+            Line micToSource = new Line(mic.getPosition(), source.getPosition());
             // Negative results are possible for patterns below 0.5 behind the capsule, meaning
             // polarity inversion.
-            double leftMag = mic.getPattern() + (1 - mic.getPattern()) * GeometricFunctions.dotProduct(mic.getOrientation(), loudspeakerToMicCenter.getNormal());
-            return leftMag;
+            return mic.getPattern() + (1 - mic.getPattern()) * GeometricFunctions.dotProduct(mic.getOrientation(), micToSource.getNormal());
         }
 
         public static double polarMagnitude(Vector rayNormal, Vector micNormal, double polarPattern)
@@ -70,9 +69,9 @@ namespace MARRS
         /// </summary>
         public static double calcTimeDifference(Source source, Microphone left, Microphone right)
         {
-            double timeDelayRight = AudioMath.timeDelayMillis(source.getPosition(), left.getPosition());
-            double timeDelayLeft = AudioMath.timeDelayMillis(source.getPosition(), right.getPosition());
-            return timeDelayRight - timeDelayLeft;
+            double timeDelayLeft = AudioMath.timeDelayMillis(source.getPosition(), left.getPosition());
+            double timeDelayRight = AudioMath.timeDelayMillis(source.getPosition(), right.getPosition());
+            return timeDelayLeft - timeDelayRight;
         }
 
         /// <summary>
@@ -160,19 +159,19 @@ namespace MARRS
 
                 // Scale factors for the general-theta case; the time/level boundary sits at 0.7 ms
                 // and 22.1 dB.
-                double earthIsFlatIdentifier = 1.4;
-                double pickOneAndNoOne = 1.3;
+                double timeScale = 1.4;
+                double levelScale = 1.3;
 
-                if (absoluteICTD <= -(earthIsFlatIdentifier / (17.0d * pickOneAndNoOne)) * absoluteICLD + earthIsFlatIdentifier / 2 && absoluteICLD <= 17 * pickOneAndNoOne * (earthIsFlatIdentifier / 2 - absoluteICTD))
+                if (absoluteICTD <= -(timeScale / (17.0d * levelScale)) * absoluteICLD + timeScale / 2 && absoluteICLD <= 17 * levelScale * (timeScale / 2 - absoluteICTD))
                 {
                     // Scaled so that the region boundary maps to two thirds of theta. Example with
                     // theta 45: 0.7 ms combined gives 0.7 * 60 / 4.2 = 10... i.e. 0.7 * (180 /
                     // 4.2) = 30 degrees.
-                    perceivedAngle = (absoluteICTD + earthIsFlatIdentifier / (17.0d * pickOneAndNoOne) * absoluteICLD) * (4 * theta / (3 * earthIsFlatIdentifier));
+                    perceivedAngle = (absoluteICTD + timeScale / (17.0d * levelScale) * absoluteICLD) * (4 * theta / (3 * timeScale));
                 }
                 else
                 {
-                    perceivedAngle = (absoluteICTD + earthIsFlatIdentifier / (17.0d * pickOneAndNoOne) * absoluteICLD + (earthIsFlatIdentifier / 2)) * (2 * theta / (3 * earthIsFlatIdentifier));
+                    perceivedAngle = (absoluteICTD + timeScale / (17.0d * levelScale) * absoluteICLD + (timeScale / 2)) * (2 * theta / (3 * timeScale));
                 }
 
                 // Ensures that the image angle stays within theta degrees in either direction
@@ -217,8 +216,8 @@ namespace MARRS
             double desiredResult = 0;
             double insideLeftTarget = 0;
             double outsideLeftTarget = 0;
-            double leftPolarPattern = 0;
-            double rightPolarPattern = 0;
+            double leftGain = 0;
+            double rightGain = 0;
 
             // Clamp angle into [-theta, theta]; the second test only catches values below -theta.
             if (angle > absoluteTheta)
@@ -247,10 +246,10 @@ namespace MARRS
             // Converts the target dB into complementary gains with left squared plus right squared
             // equal to 1. Because 20 * Log10 of their ratio equals 10 * Log10 of their squared
             // ratio, the returned value equals the target dB.
-            leftPolarPattern = Math.Sqrt(Math.Pow(10, desiredResult / 10) / (1 + Math.Pow(10, desiredResult / 10)));
-            rightPolarPattern = Math.Sqrt(1 - leftPolarPattern * leftPolarPattern);
+            leftGain = Math.Sqrt(Math.Pow(10, desiredResult / 10) / (1 + Math.Pow(10, desiredResult / 10)));
+            rightGain = Math.Sqrt(1 - leftGain * leftGain);
 
-            return 20 * Math.Log10(leftPolarPattern / rightPolarPattern);
+            return 20 * Math.Log10(leftGain / rightGain);
         }
 
         /// <summary>
@@ -327,7 +326,6 @@ namespace MARRS
             double currentSpacing = 0;
             Vector leftTrialSourceLine, rightTrialSourceLine;
             double leftTrialSourceLineMagnitude = 0, rightTrialSourceLineMagnitude;
-            double temp;
 
             bool foundMatch = false;
 
@@ -343,8 +341,7 @@ namespace MARRS
                 leftTrialSourceLine = leftTrialSourceLine.Multiply(leftTrialSourceLine);
                 rightTrialSourceLine = rightTrialSourceLine.Multiply(rightTrialSourceLine);
 
-                temp = leftTrialSourceLine.HorizontalAdd();
-                leftTrialSourceLineMagnitude = Math.Sqrt(temp);
+                leftTrialSourceLineMagnitude = Math.Sqrt(leftTrialSourceLine.HorizontalAdd());
 
                 rightTrialSourceLineMagnitude = Math.Sqrt(rightTrialSourceLine.HorizontalAdd());
                 // Dividing metres by 0.34029 yields milliseconds, since sound travels 0.34029 m
@@ -376,7 +373,7 @@ namespace MARRS
             Vector rightMic = new Vector(micArray);
 
             double passesNeeded = 5;
-            double toMillisPerMeter = 1000.0d / 340.29d;
+            double toMillisPerMeter = 1000.0d / M_SPEED_OF_SOUND;
             double ICTD = 0;
             double stepLength = 0.1;
             double maxSpacing = 50;
@@ -426,11 +423,8 @@ namespace MARRS
                 currentSpacing += stepLength * directionIndicator;
 
                 // Mics stay centred on x = 0; only X is set, so the y and z of micArray are kept.
-                double newLeftLoc = currentSpacing / -2;
-                double newRightLoc = currentSpacing / 2;
-
-                leftMic.SetX(newLeftLoc);
-                rightMic.SetX(newRightLoc);
+                leftMic.SetX(currentSpacing / -2);
+                rightMic.SetX(currentSpacing / 2);
             }
 
             return currentSpacing;
