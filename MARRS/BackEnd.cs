@@ -7,7 +7,7 @@ namespace MARRS
     /// <summary>
     /// Snapshot of array and source settings for one source, passed to listeners.
     /// </summary>
-    public class InternalParam1ChangedEventArgs : EventArgs
+    public class InternalParamChangedEventArgs : EventArgs
     {
         int srcID;
         double micRotation;
@@ -33,7 +33,7 @@ namespace MARRS
     /// As above plus the computed time difference (ms), level difference (dB) and image angle for
     /// one source.
     /// </summary>
-    public class InternalParam2ChangedEventArgs : EventArgs
+    public class InternalResultChangedEventArgs : EventArgs
     {
         int srcID;
         double micRotation;
@@ -207,16 +207,16 @@ namespace MARRS
 
         #region internalParamChangedStuff
         // Define a handler delegate for changes in internal parameters 
-        public delegate void InternalParam1ChangedHandler(BackEnd m, InternalParam1ChangedEventArgs e);
-        public delegate void InternalParam2ChangedHandler(BackEnd m, InternalParam2ChangedEventArgs e);
+        public delegate void InternalParamChangedHandler(BackEnd m, InternalParamChangedEventArgs e);
+        public delegate void InternalResultChangedHandler(BackEnd m, InternalResultChangedEventArgs e);
 
         // Define a related event
-        public event InternalParam1ChangedHandler InternalParam1ChangedHandl;
-        public event InternalParam2ChangedHandler InternalParam2ChangedHandl;
+        public event InternalParamChangedHandler InternalParamChanged;
+        public event InternalResultChangedHandler InternalResultChanged;
 
         // Dedicated member for holding data related to the event
-        private InternalParam1ChangedEventArgs InternalParam1ChangedEventArgs = new InternalParam1ChangedEventArgs();
-        private InternalParam2ChangedEventArgs InternalParam2ChangedEventArgs = new InternalParam2ChangedEventArgs();
+        private InternalParamChangedEventArgs _internalParamChangedEventArgs = new InternalParamChangedEventArgs();
+        private InternalResultChangedEventArgs _internalResultChangedEventArgs = new InternalResultChangedEventArgs();
         #endregion       
 
 
@@ -321,19 +321,19 @@ namespace MARRS
             // source.
             _perceivedAngle[index] = DesignerScenarios.calcReproductionAngle(_source, _srcAngle[index], _leftMic[index], _rightMic[index], _internalParameters.lsTheta);
 
-            InternalParam2ChangedEventArgs.Rotation = _internalParameters.micRotationAngle;
-            InternalParam2ChangedEventArgs.MicHeight = _internalParameters.micHeight;
-            InternalParam2ChangedEventArgs.SrcID = index;
-            InternalParam2ChangedEventArgs.SrcDistance = _srcDist[index];
-            InternalParam2ChangedEventArgs.SrcHeight = _srcHeight[index];
-            InternalParam2ChangedEventArgs.MicSpacing = _internalParameters.micSpacing;
-            InternalParam2ChangedEventArgs.SubsAngle = _internalParameters.angleBtwMics;
-            InternalParam2ChangedEventArgs.Azi = _srcAngle[index];
-            InternalParam2ChangedEventArgs.MicToSrcHeight = diff;
-            InternalParam2ChangedEventArgs.Time = _ICTD[index];
-            InternalParam2ChangedEventArgs.Level = _ICLD[index];
-            InternalParam2ChangedEventArgs.Position = _perceivedAngle[index];
-            InternalParam2ChangedHandl?.Invoke(this, InternalParam2ChangedEventArgs);
+            _internalResultChangedEventArgs.Rotation = _internalParameters.micRotationAngle;
+            _internalResultChangedEventArgs.MicHeight = _internalParameters.micHeight;
+            _internalResultChangedEventArgs.SrcID = index;
+            _internalResultChangedEventArgs.SrcDistance = _srcDist[index];
+            _internalResultChangedEventArgs.SrcHeight = _srcHeight[index];
+            _internalResultChangedEventArgs.MicSpacing = _internalParameters.micSpacing;
+            _internalResultChangedEventArgs.SubsAngle = _internalParameters.angleBtwMics;
+            _internalResultChangedEventArgs.Azi = _srcAngle[index];
+            _internalResultChangedEventArgs.MicToSrcHeight = diff;
+            _internalResultChangedEventArgs.Time = _ICTD[index];
+            _internalResultChangedEventArgs.Level = _ICLD[index];
+            _internalResultChangedEventArgs.Position = _perceivedAngle[index];
+            InternalResultChanged?.Invoke(this, _internalResultChangedEventArgs);
         }
 
         private void InitGraphSources()
@@ -427,9 +427,9 @@ namespace MARRS
             count = -180;
             for (int i = 0; i < 360; i++)
             {
-                double ick = AudioMath.calcTimeDifference(_sraSources[i], _leftMicGraph, _rightMicGraph);
-                double lick = AudioMath.calcLevelDifference(_sraSources[i], _leftMicGraph, _rightMicGraph);
-                _perceivedAngleSRA[i] = AudioMath.calcImageAngle(count, ick, lick, _internalParameters.lsTheta);
+                double ictd = AudioMath.calcTimeDifference(_sraSources[i], _leftMicGraph, _rightMicGraph);
+                double icld = AudioMath.calcLevelDifference(_sraSources[i], _leftMicGraph, _rightMicGraph);
+                _perceivedAngleSRA[i] = AudioMath.calcImageAngle(count, ictd, icld, _internalParameters.lsTheta);
                 count += 1;
             }
         }
