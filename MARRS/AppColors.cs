@@ -11,10 +11,10 @@ namespace MARRS
         /// Each of the four arrays holds one colour per source index 0..31; all four are filled by
         /// the static constructor below before first use.
         /// </summary>
-        public static Xamarin.Forms.Color[] sourcesSelected = new Xamarin.Forms.Color[32];
-        public static Xamarin.Forms.Color[] sourcesStrokeSelected = new Xamarin.Forms.Color[32];
-        public static Xamarin.Forms.Color[] sourcesUnselected = new Xamarin.Forms.Color[32];
-        public static Xamarin.Forms.Color[] sourcesStrokeUnselected = new Xamarin.Forms.Color[32];
+        public static Xamarin.Forms.Color[] sourcesSelected = new Xamarin.Forms.Color[Constants.MAX_SOURCE_NUM];
+        public static Xamarin.Forms.Color[] sourcesStrokeSelected = new Xamarin.Forms.Color[Constants.MAX_SOURCE_NUM];
+        public static Xamarin.Forms.Color[] sourcesUnselected = new Xamarin.Forms.Color[Constants.MAX_SOURCE_NUM];
+        public static Xamarin.Forms.Color[] sourcesStrokeUnselected = new Xamarin.Forms.Color[Constants.MAX_SOURCE_NUM];
         public static Xamarin.Forms.Color baseColor = Xamarin.Forms.Color.FromRgb(62, 65, 66);
         public static Xamarin.Forms.Color accentLight = Xamarin.Forms.Color.FromRgb(255, 255, 255);
         public static Xamarin.Forms.Color accentText = Xamarin.Forms.Color.FromRgb(193, 193, 193);
@@ -39,7 +39,7 @@ namespace MARRS
         {
             // Per source, one random colour feeds all four variants, which differ only in
             // luminosity so stroke and fill stay the same hue.
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Constants.MAX_SOURCE_NUM; i++)
             {
                 genColor(Xamarin.Forms.Color.FromRgb(91, 192, 255));
                 sourcesStrokeUnselected[i] = Xamarin.Forms.Color.FromRgb(r, g, b).WithLuminosity(0.35);

@@ -58,63 +58,63 @@ namespace MARRS
         /// </summary>
         public AppData()
         {
-            int nMics = 32;
+            int sourceCount = Constants.MAX_SOURCE_NUM;
 
             // Create arrays
-            _srcPixX = Enumerable.Repeat(0.0d, nMics).ToList();
-            _srcPixY = Enumerable.Repeat(0.0d, nMics).ToList();
-            _srcPixZ = Enumerable.Repeat(0.0d, nMics).ToList();
+            _srcPixX = Enumerable.Repeat(0.0d, sourceCount).ToList();
+            _srcPixY = Enumerable.Repeat(0.0d, sourceCount).ToList();
+            _srcPixZ = Enumerable.Repeat(0.0d, sourceCount).ToList();
 
-            _srcMX = Enumerable.Repeat(0.0d, nMics).ToList();
-            _srcMY = Enumerable.Repeat(0.0d, nMics).ToList();
-            _srcMZ = Enumerable.Repeat(1.0d, nMics).ToList();
+            _srcMX = Enumerable.Repeat(0.0d, sourceCount).ToList();
+            _srcMY = Enumerable.Repeat(0.0d, sourceCount).ToList();
+            _srcMZ = Enumerable.Repeat(1.0d, sourceCount).ToList();
 
-            _srcAzi = Enumerable.Repeat(0.0d, nMics).ToList();
-            _srcRadiusM = Enumerable.Repeat(1.0d, nMics).ToList();
+            _srcAzi = Enumerable.Repeat(0.0d, sourceCount).ToList();
+            _srcRadiusM = Enumerable.Repeat(1.0d, sourceCount).ToList();
 
             _srcSizePx = 0.0d;
 
             // Generate Mock data - 32 source
-            int tmpAzi = 12;
-            int tmp = 0;
+            int azimuthStep = 12;
+            int firstIndex = 0;
             int radiusM = 4;
-            _srcAzi[tmp] = -tmpAzi;
-            _srcAzi[tmp + 1] = tmpAzi;
-            _srcAzi[tmp + 2] = 0;
+            _srcAzi[firstIndex] = -azimuthStep;
+            _srcAzi[firstIndex + 1] = azimuthStep;
+            _srcAzi[firstIndex + 2] = 0;
 
-            _srcRadiusM[tmp] = radiusM;
-            _srcRadiusM[tmp + 1] = radiusM;
-            _srcRadiusM[tmp + 2] = radiusM;
+            _srcRadiusM[firstIndex] = radiusM;
+            _srcRadiusM[firstIndex + 1] = radiusM;
+            _srcRadiusM[firstIndex + 2] = radiusM;
 
             // Fills indices 3..18 with pairs at ±24..±108 degrees.
             for (int i = 0; i < 8; i++)
             {
-                _srcAzi[tmp + 3 + i * 2] = -tmpAzi * (i + 2);
-                _srcAzi[tmp + 4 + i * 2] = tmpAzi * (i + 2);
+                _srcAzi[firstIndex + 3 + i * 2] = -azimuthStep * (i + 2);
+                _srcAzi[firstIndex + 4 + i * 2] = azimuthStep * (i + 2);
 
-                _srcRadiusM[tmp + 3 + i * 2] = radiusM;
-                _srcRadiusM[tmp + 4 + i * 2] = radiusM;
+                _srcRadiusM[firstIndex + 3 + i * 2] = radiusM;
+                _srcRadiusM[firstIndex + 4 + i * 2] = radiusM;
             }
 
             // Second ring at 3 m, 15 degrees apart; indices 20..31 receive ±30..±105 degrees.
-            tmp = 17;
-            tmpAzi = 15;
+            firstIndex = 17;
+            azimuthStep = 15;
             radiusM = 3;
-            _srcAzi[tmp] = -tmpAzi;
-            _srcAzi[tmp + 1] = tmpAzi;
-            _srcAzi[tmp + 2] = 0;
+            _srcAzi[firstIndex] = -azimuthStep;
+            _srcAzi[firstIndex + 1] = azimuthStep;
+            _srcAzi[firstIndex + 2] = 0;
 
-            _srcRadiusM[tmp] = radiusM;
-            _srcRadiusM[tmp + 1] = radiusM;
-            _srcRadiusM[tmp + 2] = radiusM;
+            _srcRadiusM[firstIndex] = radiusM;
+            _srcRadiusM[firstIndex + 1] = radiusM;
+            _srcRadiusM[firstIndex + 2] = radiusM;
 
             for (int i = 0; i < 6; i++)
             {
-                _srcAzi[tmp + 3 + i * 2] = -tmpAzi * (i + 2);
-                _srcAzi[tmp + 4 + i * 2] = tmpAzi * (i + 2);
+                _srcAzi[firstIndex + 3 + i * 2] = -azimuthStep * (i + 2);
+                _srcAzi[firstIndex + 4 + i * 2] = azimuthStep * (i + 2);
 
-                _srcRadiusM[tmp + 3 + i * 2] = radiusM;
-                _srcRadiusM[tmp + 4 + i * 2] = radiusM;
+                _srcRadiusM[firstIndex + 3 + i * 2] = radiusM;
+                _srcRadiusM[firstIndex + 4 + i * 2] = radiusM;
             }
 
             // Mock anchor
@@ -854,7 +854,7 @@ namespace MARRS
             UpdatePixelsFromMeters(0, Coordinate.Z, ObjectType.mic);
 
             // Apply changes to each source
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Constants.MAX_SOURCE_NUM; i++)
             {
                 FromPolar(ObjectType.source, i);
                 // FromPolar only sets X and Y, so Z pixels need their own update.
@@ -883,7 +883,7 @@ namespace MARRS
 
             // The metres of the sources and the anchor stay fixed, so moving the microphone
             // changes their azimuth and distance instead of dragging them along.
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Constants.MAX_SOURCE_NUM; i++)
             {
                 FromCartesian(ObjectType.source, i);
             }

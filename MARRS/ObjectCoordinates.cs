@@ -69,10 +69,9 @@ namespace MARRS
         public void UpdateRoomSize(double newRoomSize, double oldRoomSize, double maxLengthPix)
         {
             _isSizeUpdated = true;
-            // Despite the name this is a pixel value, half the canvas, e.g. 250 for a 500 px
-            // canvas.
-            double percentage = maxLengthPix / 2;
-            SetLastXYPixelCenter(percentage, percentage, newRoomSize, maxLengthPix);
+            // Half the canvas in pixels, e.g. 250 for a 500 px canvas.
+            double halfCanvasPix = maxLengthPix / 2;
+            SetLastXYPixelCenter(halfCanvasPix, halfCanvasPix, newRoomSize, maxLengthPix);
         }
 
         #region \\ SET SOURCE COORDINATES //        
