@@ -47,16 +47,16 @@ namespace MARRS.Droid {
 			App.ScreenWidthDP = width / dens;
 			// Longer side over shorter, so the ratio is always at least 1, e.g. 1920/1080 ≈ 1.78.
 			if (width > height) {
-				App.AspectRatio = (double)width / (double)height;
+				App.AspectRatio = (double)width / height;
 			}
 			else {
-				App.AspectRatio = (double)height / (double)width;
+				App.AspectRatio = (double)height / width;
 			}
 			// Smallest side in dp decides IsBigScreen whatever the orientation, e.g. 1600x2560 px
 			// at density 2 gives 800 dp, which is big; 1080x1920 at density 3 gives 360 dp, which
 			// is not.
-			float dd = Math.Min(width / dens, height / dens);
-			if (dd > 720) {
+			float smallestSideDP = Math.Min(width / dens, height / dens);
+			if (smallestSideDP > 720) {
 				App.IsBigScreen = true;
 			}
             else {

@@ -55,11 +55,11 @@ namespace MARRS
             ScreenWidthDP = width / density;
 
             // This compares the shorter side in pixels, not in density-independent units.
-            IsSmallResolution = height < 700 ? true : false;
+            IsSmallResolution = height < 700;
 
             if (width > height)
             {
-                AspectRatio = (double)width / height;
+                AspectRatio = width / height;
             }
             else
             {

@@ -14,11 +14,8 @@ namespace MARRS
 		/// </summary>
 		public static double calcReproductionAngle(Source source, double sourceAngle, Microphone leftMic, Microphone rightMic, double theta)
 		{
-			double timeDifference = 0;
-			double levelDifference = 0;
-
-			timeDifference = AudioMath.calcTimeDifference(source, leftMic, rightMic);
-			levelDifference = AudioMath.calcLevelDifference(source, leftMic, rightMic);
+			double timeDifference = AudioMath.calcTimeDifference(source, leftMic, rightMic);
+			double levelDifference = AudioMath.calcLevelDifference(source, leftMic, rightMic);
 
 			return AudioMath.calcImageAngle(sourceAngle, timeDifference, levelDifference, theta);
 		}

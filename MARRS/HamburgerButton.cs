@@ -56,8 +56,8 @@ namespace MARRS
             SKPoint start;
             SKPoint end;
 
-            start = new SKPoint(rect.MidX - lineLength, (float)rect.MidY);
-            end = new SKPoint(rect.MidX + lineLength, (float)rect.MidY);
+            start = new SKPoint(rect.MidX - lineLength, rect.MidY);
+            end = new SKPoint(rect.MidX + lineLength, rect.MidY);
             canvas.DrawLine(start, end, _fillPaint);
 
             start = new SKPoint(rect.MidX - lineLength, rect.MidY - lineOffset);

@@ -28,13 +28,9 @@ namespace MARRS
         /// </summary>
         public void setPosition(Vector position)
         {
-            double x = position.data[0];
-            double y = position.data[1];
-            double z = position.data[2];
-
-            _position.SetX(x);
-            _position.SetZ(z);
-            _position.SetY(y);
+            _position.SetX(position.data[0]);
+            _position.SetZ(position.data[2]);
+            _position.SetY(position.data[1]);
         }
         public Vector getPosition()
         {

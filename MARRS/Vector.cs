@@ -269,10 +269,7 @@ namespace MARRS
         {
             // (3,0,4) has length 5 and becomes (0.6,0,0.8). A zero vector divides 0 by 0, so every
             // component becomes NaN.
-            double length = 0.0;
-
-            length = this.SquareLength();
-            length = Math.Sqrt(length);
+            double length = Math.Sqrt(this.SquareLength());
 
             for (int i = 0; i < 3; i++)
             {
