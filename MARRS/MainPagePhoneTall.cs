@@ -302,7 +302,7 @@ namespace MARRS
             _isSourceView = false;
             // The width of the "Spacing" label is the unit for the left column widths below. The
             // two fixed columns are 3.4 and 1.1 times that width.
-            double test1 = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null).Width;
+            double spacingLabelWidth = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null).Width;
             _topPanelHeight = _heightMain < 700 ? _gridRowHeight * 2.4 : _gridRowHeight * 2.3;
             _sourceViewWidth = (_heightMain / _densityMain) - _topPanelHeight;
 
@@ -336,8 +336,8 @@ namespace MARRS
             });
 
             // Create columns
-            _mainLayoutGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(test1 * 3.4, GridUnitType.Absolute) });
-            _mainLayoutGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(test1 * 1.1, GridUnitType.Absolute) });
+            _mainLayoutGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(spacingLabelWidth * 3.4, GridUnitType.Absolute) });
+            _mainLayoutGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(spacingLabelWidth * 1.1, GridUnitType.Absolute) });
             _mainLayoutGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
 
@@ -729,18 +729,18 @@ namespace MARRS
                 // All three slider rows use the same label and value widths, so their sliders line
                 // up vertically.
                 Size test = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null);
-                double micSpacing1 = test.Width;
+                double sliderLabelWidth = test.Width;
                 test = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null);
-                double micSpacing2 = test.Width + 20;
+                double valuePickerWidth = test.Width + 20;
                 // Seven columns: label, spacer, dec, slider (star), inc, spacer, value picker.
                 // Columns 1 and 5 stay empty as gaps.
-                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing1, GridUnitType.Absolute) });
+                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(sliderLabelWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
                 micSpacing.Children.Add(_micSpacingLabel, 0, 0);
                 micSpacing.Children.Add(_spacingDec, 2, 0);
@@ -755,13 +755,13 @@ namespace MARRS
                     RowSpacing = 0,
                 };
 
-                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing1, GridUnitType.Absolute) });
+                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(sliderLabelWidth, GridUnitType.Absolute) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
                 angleBetweenMic.Children.Add(_angleBetweenMicLabel, 0, 0);
                 angleBetweenMic.Children.Add(_angleBetweenMicDec, 2, 0);
@@ -776,13 +776,13 @@ namespace MARRS
                     RowSpacing = 0,
                 };
 
-                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing1, GridUnitType.Absolute) });
+                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(sliderLabelWidth, GridUnitType.Absolute) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
 
                 micRotation.Children.Add(_micRotationLabel, 0, 0);
@@ -841,14 +841,14 @@ namespace MARRS
                 // There is no label column here, because labels sit on their own rows in
                 // micConfigGrid.
                 Size test = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null);
-                double micSpacing2 = test.Width + 20;
+                double valuePickerWidth = test.Width + 20;
                 // Five columns: dec, slider (star), inc, spacer, value picker. The gap sits
                 // between inc and the picker.
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
                 micSpacing.Children.Add(_spacingDec, 0, 0);
                 micSpacing.Children.Add(_micSpacingSlider, 1, 0);
@@ -866,7 +866,7 @@ namespace MARRS
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                angleBetweenMic.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
                 angleBetweenMic.Children.Add(_angleBetweenMicDec, 0, 0);
                 angleBetweenMic.Children.Add(_angleBetweenMicSlider, 1, 0);
@@ -884,7 +884,7 @@ namespace MARRS
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
                 micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+                micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
 
                 micRotation.Children.Add(_micRotationDec, 0, 0);
@@ -945,7 +945,7 @@ namespace MARRS
             };
 
             double distanceLabelWidth = TextUtils.GetTextSize("**XY/AB**", 200, _baseFontSize, null).Width;
-            double micSpacing2 = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null).Width + 20;
+            double valuePickerWidth = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null).Width + 20;
             double xySpinnerWidth = TextUtils.GetTextSize("*100.99*m", 200, _baseFontSize, null).Width;
             xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(distanceLabelWidth, GridUnitType.Absolute) });
             xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
@@ -953,7 +953,7 @@ namespace MARRS
             xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
             xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-            xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+            xyAbSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
             xyAbSpacing.Children.Add(_xyAbLabel, 0, 0);
             xyAbSpacing.Children.Add(_xyDec, 2, 0);
@@ -973,7 +973,7 @@ namespace MARRS
             micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
             micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
-            micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacing2, GridUnitType.Absolute) });
+            micRotation.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(valuePickerWidth, GridUnitType.Absolute) });
 
             micRotation.Children.Add(_micRotationLabel, 0, 0);
             micRotation.Children.Add(_micRotationDec, 2, 0);
@@ -1013,10 +1013,10 @@ namespace MARRS
 
             // Three label/value pairs are separated by star gaps. Each value column uses the width
             // of the widest sample value, "*100.99*m".
-            double test1 = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null).Width;
+            double spacingLabelWidth = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null).Width;
             double micSpacingLabel = TextUtils.GetTextSize("***Mic*****", 200, _baseFontSize, null).Width;
             double recThresholdLabel = TextUtils.GetTextSize("**Recording****", 200, _baseFontSize, null).Width;
-            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(test1, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(spacingLabelWidth, GridUnitType.Absolute) });
             autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(xySpinnerWidth, GridUnitType.Absolute) });
             autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(micSpacingLabel, GridUnitType.Absolute) });

@@ -766,7 +766,7 @@ namespace MARRS
         {
             // The picker columns here use a margin of 22 units rather than 20.
             double insetPT = TextUtils.GetTextSize("*10.9**", 200, _baseFontSize).Width + 22;
-            double pt1 = TextUtils.GetTextSize("*Loc.*Curve*", 200, _baseFontSize).Width + 20;
+            double ptGraphPicker = TextUtils.GetTextSize("*Loc.*Curve*", 200, _baseFontSize).Width + 20;
 
             // The leading star column pushes all the graph controls to the right-hand side of the
             // panel.
@@ -790,7 +790,7 @@ namespace MARRS
 
             double ptGraphLabel = TextUtils.GetTextSize("*Graph*", 200, _baseFontSize).Width;
             graphControlGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptGraphLabel, GridUnitType.Absolute) });
-            graphControlGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(pt1, GridUnitType.Absolute) });
+            graphControlGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptGraphPicker, GridUnitType.Absolute) });
 
             // The columns must all be defined before populating, because the children are placed
             // by index from 1 to 10.

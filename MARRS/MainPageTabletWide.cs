@@ -492,8 +492,6 @@ namespace MARRS
 				micConfigPanelGrid.Children.Add(_isLargeSetupSwitch, 4, 0);
 				micConfigPanelGrid.Children.Add(_isAutoModeSwitch, 5, 0);
 
-				var debugHeight = _gridRowHeight;
-
 				// micConfigGrid children are cleared again here, so calling this without
 				// CreateMicConfigGrid does not stack old rows. The panel grid above is not
 				// cleared.
@@ -507,11 +505,11 @@ namespace MARRS
 				// slider, increment, an empty gap, then the value picker. Keeping them identical
 				// lines the sliders up vertically.
 				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 				distanceFromCenter.Children.Add(_micSpacingLabel, 0, 0);
@@ -522,11 +520,11 @@ namespace MARRS
 
 				var distanceBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicLabel, 0, 0);
@@ -537,11 +535,11 @@ namespace MARRS
 
 				var micRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 				micRotationHorizontal.Children.Add(_micRotationLabel, 0, 0);
@@ -574,8 +572,6 @@ namespace MARRS
 			{
 				micConfigPanelGrid.Children.Add(_isLargeSetupSwitch, 3, 0);
 
-				var debugHeight = _gridRowHeight;
-
 				micConfigGrid.Children.Clear();
 
 				// Without the inline label, the graph-view slider rows have five columns:
@@ -584,10 +580,10 @@ namespace MARRS
 
 				var testWidthTextBox = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize).Width + 20;
 
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
@@ -600,10 +596,10 @@ namespace MARRS
 
 				var distanceBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
@@ -615,10 +611,10 @@ namespace MARRS
 
 				var micRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 				micRotationHorizontal.Children.Add(_micRotationDec, 0, 0);				
@@ -660,7 +656,6 @@ namespace MARRS
 			micConfigPanelGrid.Children.Add(_isLargeSetupSwitch, 4, 0);
 			micConfigPanelGrid.Children.Add(_isAutoModeSwitch, 5, 0);
 
-			double debugHeight = _gridRowHeight;
 			double testWidthTextBox;
 
 			micConfigGrid.Children.Clear();
@@ -673,11 +668,11 @@ namespace MARRS
 			var testWidthAutoValue = TextUtils.GetTextSize("*100.99*m", 200, _baseFontSize).Width;
 
 			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 			xyabconfigHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 			xyabconfigHorizontal.Children.Add(_xyAbLabel, 0, 0);
@@ -688,11 +683,11 @@ namespace MARRS
 
 			var distanceRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(debugHeight) });
+			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
 			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
