@@ -497,41 +497,41 @@ namespace MARRS
 				// cleared.
 				micConfigGrid.Children.Clear();
 
-				var distanceFromCenter = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
+				var micSpacingHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 				var testwidthArrows = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize).Width;
 				var testWidthTextBox = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize).Width + 20;
 
 				// Every slider row uses the same seven columns: label, an empty gap, decrement,
 				// slider, increment, an empty gap, then the value picker. Keeping them identical
 				// lines the sliders up vertically.
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
-				distanceFromCenter.Children.Add(_micSpacingLabel, 0, 0);
-				distanceFromCenter.Children.Add(_spacingDec, 2, 0);
-				distanceFromCenter.Children.Add(_micSpacingSlider, 3, 0);
-				distanceFromCenter.Children.Add(_spacingInc, 4, 0);
-				distanceFromCenter.Children.Add(_micSpacingPicker, 6, 0);
+				micSpacingHorizontal.Children.Add(_micSpacingLabel, 0, 0);
+				micSpacingHorizontal.Children.Add(_spacingDec, 2, 0);
+				micSpacingHorizontal.Children.Add(_micSpacingSlider, 3, 0);
+				micSpacingHorizontal.Children.Add(_spacingInc, 4, 0);
+				micSpacingHorizontal.Children.Add(_micSpacingPicker, 6, 0);
 
-				var distanceBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
+				var angleBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicLabel, 0, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicDec, 2, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicSlider, 3, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicInc, 4, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicPicker, 6, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicLabel, 0, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicDec, 2, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicSlider, 3, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicInc, 4, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicPicker, 6, 0);
 
 				var micRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 				micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
@@ -563,8 +563,8 @@ namespace MARRS
 
 				// Rows 1, 3, 5 and 7 are the fixed rows. The star rows between them stay empty and
 				// act as spacing.
-				micConfigGrid.Children.Add(distanceFromCenter, 0, 1);
-				micConfigGrid.Children.Add(distanceBetweenMicsHorizontal, 0, 3);
+				micConfigGrid.Children.Add(micSpacingHorizontal, 0, 1);
+				micConfigGrid.Children.Add(angleBetweenMicsHorizontal, 0, 3);
 				micConfigGrid.Children.Add(micRotationHorizontal, 0, 5);
 				micConfigGrid.Children.Add(sourcePatternHorizontal, 0, 7);
 			}
@@ -576,37 +576,37 @@ namespace MARRS
 
 				// Without the inline label, the graph-view slider rows have five columns:
 				// decrement, slider, increment, an empty gap, and the value picker.
-				var distanceFromCenter = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
+				var micSpacingHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 
 				var testWidthTextBox = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize).Width + 20;
 
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceFromCenter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				micSpacingHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
 
-				distanceFromCenter.Children.Add(_spacingDec, 0, 0);
-				distanceFromCenter.Children.Add(_micSpacingSlider, 1, 0);
-				distanceFromCenter.Children.Add(_spacingInc, 2, 0);
-				distanceFromCenter.Children.Add(_micSpacingPicker, 4, 0);
+				micSpacingHorizontal.Children.Add(_spacingDec, 0, 0);
+				micSpacingHorizontal.Children.Add(_micSpacingSlider, 1, 0);
+				micSpacingHorizontal.Children.Add(_spacingInc, 2, 0);
+				micSpacingHorizontal.Children.Add(_micSpacingPicker, 4, 0);
 
 
-				var distanceBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
+				var angleBetweenMicsHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
 
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-				distanceBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+				angleBetweenMicsHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicDec, 0, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicSlider, 1, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicInc, 2, 0);
-				distanceBetweenMicsHorizontal.Children.Add(_angleBetweenMicPicker, 4, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicDec, 0, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicSlider, 1, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicInc, 2, 0);
+				angleBetweenMicsHorizontal.Children.Add(_angleBetweenMicPicker, 4, 0);
 
 
 				var micRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
@@ -635,9 +635,9 @@ namespace MARRS
 				// Labels go on the odd rows just above their controls. Row 13 is left empty, so
 				// the pattern controls sit lower, at rows 15 and 17.
 				micConfigGrid.Children.Add(_micSpacingLabel, 0, 1);
-				micConfigGrid.Children.Add(distanceFromCenter, 0, 3);
+				micConfigGrid.Children.Add(micSpacingHorizontal, 0, 3);
 				micConfigGrid.Children.Add(_angleBetweenMicLabel, 0, 5);
-				micConfigGrid.Children.Add(distanceBetweenMicsHorizontal, 0, 7);
+				micConfigGrid.Children.Add(angleBetweenMicsHorizontal, 0, 7);
 				micConfigGrid.Children.Add(_micRotationLabel, 0, 9);
 				micConfigGrid.Children.Add(micRotationHorizontal, 0, 11);
 				micConfigGrid.Children.Add(_leftPatternLabel, 0, 15);
@@ -681,24 +681,24 @@ namespace MARRS
 			xyabconfigHorizontal.Children.Add(_xyInc, 4, 0);
 			xyabconfigHorizontal.Children.Add(_xyAbPicker, 6, 0);
 
-			var distanceRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
-			distanceRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
+			var micRotationHorizontal = new Grid { ColumnSpacing = 0.0, RowSpacing = 0.0 };
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testwidthArrows) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_gridRowHeight) });
+			micRotationHorizontal.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(testWidthTextBox) });
 
 
-			distanceRotationHorizontal.Children.Add(_micRotationLabel, 0, 0);
-			distanceRotationHorizontal.Children.Add(_micRotationDec, 2, 0);
-			distanceRotationHorizontal.Children.Add(_micRotationSlider, 3, 0);
-			distanceRotationHorizontal.Children.Add(_micRotationInc, 4, 0);
-			distanceRotationHorizontal.Children.Add(_micRotationPicker, 6, 0);
+			micRotationHorizontal.Children.Add(_micRotationLabel, 0, 0);
+			micRotationHorizontal.Children.Add(_micRotationDec, 2, 0);
+			micRotationHorizontal.Children.Add(_micRotationSlider, 3, 0);
+			micRotationHorizontal.Children.Add(_micRotationInc, 4, 0);
+			micRotationHorizontal.Children.Add(_micRotationPicker, 6, 0);
 			// The rotation picker and the value label share one cell. The branch below makes
 			// exactly one of them visible.
-			distanceRotationHorizontal.Children.Add(_micRotationValLabel, 6, 0);
+			micRotationHorizontal.Children.Add(_micRotationValLabel, 6, 0);
 
 			// With auto pitch on, rotation is computed rather than entered. The slider, step
 			// buttons and picker are hidden and only the value label is shown.
@@ -746,7 +746,7 @@ namespace MARRS
 
 			// Row 5 is left empty, and the computed values go on row 7, the last fixed row.
 			micConfigGrid.Children.Add(xyabconfigHorizontal, 0, 1);
-			micConfigGrid.Children.Add(distanceRotationHorizontal, 0, 3);
+			micConfigGrid.Children.Add(micRotationHorizontal, 0, 3);
 			micConfigGrid.Children.Add(autoSelectionHorizontal, 0, 7);
 		}
 
