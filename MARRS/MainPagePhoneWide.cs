@@ -620,8 +620,8 @@ namespace MARRS
             var xyAbDetailsGrid = new Grid { ColumnSpacing = 0, RowSpacing = 0 }; // Inner grid
             var pt = TextUtils.GetTextSize("**XY/AB**", 200, _baseFontSize).Width;
             var ptVals = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize).Width + 20;
-            // This measures a wider value such as "100.99 m" for the read-only values in the poll
-            // row.
+            // This measures a wider value such as "100.99 m" for the read-only values in the auto
+            // values row.
             var ptAbsVals = TextUtils.GetTextSize("*100.99*m", 200, _baseFontSize).Width;
             // Start with the config stuff
 
@@ -678,39 +678,39 @@ namespace MARRS
             }
 
 
-            #region Poll Row/Grid Setup
-            var pollConfigGrid = new Grid { ColumnSpacing = 0, RowSpacing = 0 };
+            #region Auto Values Row/Grid Setup
+            var autoValuesGrid = new Grid { ColumnSpacing = 0, RowSpacing = 0 };
             var ptSpacing = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize).Width;
             var ptAngle = TextUtils.GetTextSize("***Mic*****", 200, _baseFontSize).Width;
-            var ptSpacingAbsolute = TextUtils.GetTextSize("**Recording****", 200, _baseFontSize).Width;
+            var ptRecordingAngle = TextUtils.GetTextSize("**Recording****", 200, _baseFontSize).Width;
 
-            // The poll row holds three label/value pairs separated by two star columns that share
+            // The auto values row holds three label/value pairs separated by two star columns that share
             // the remaining width equally.
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptSpacing, GridUnitType.Absolute) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAngle, GridUnitType.Absolute) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptSpacingAbsolute, GridUnitType.Absolute) });
-            pollConfigGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptSpacing, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAngle, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptRecordingAngle, GridUnitType.Absolute) });
+            autoValuesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ptAbsVals, GridUnitType.Absolute) });
 
-            pollConfigGrid.Children.Add(_micSpacingLabelAuto, 0, 0);
-            pollConfigGrid.Children.Add(_micSpacingValueAuto, 1, 0);
+            autoValuesGrid.Children.Add(_micSpacingLabelAuto, 0, 0);
+            autoValuesGrid.Children.Add(_micSpacingValueAuto, 1, 0);
 
-            pollConfigGrid.Children.Add(_micRotationLabelAuto, 3, 0);
-            pollConfigGrid.Children.Add(_micRotationValueAuto, 4, 0);
+            autoValuesGrid.Children.Add(_micRotationLabelAuto, 3, 0);
+            autoValuesGrid.Children.Add(_micRotationValueAuto, 4, 0);
 
-            pollConfigGrid.Children.Add(_SRALabel, 6, 0);
-            pollConfigGrid.Children.Add(_SRAValue, 7, 0);
+            autoValuesGrid.Children.Add(_SRALabel, 6, 0);
+            autoValuesGrid.Children.Add(_SRAValue, 7, 0);
 
 
             #endregion
 
-            // Rows 1 and 3 hold the sliders and row 7 holds the poll row. Row 5 stays empty.
+            // Rows 1 and 3 hold the sliders and row 7 holds the auto values row. Row 5 stays empty.
             micConfigGrid.Children.Add(xyAbDetailsGrid, 0, 1);
             micConfigGrid.Children.Add(micRotationDetailsGrid, 0, 3);
-            @micConfigGrid.Children.Add(pollConfigGrid, 0, 7);
+            micConfigGrid.Children.Add(autoValuesGrid, 0, 7);
 
         }
 
