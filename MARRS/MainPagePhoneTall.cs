@@ -728,10 +728,8 @@ namespace MARRS
 
                 // All three slider rows use the same label and value widths, so their sliders line
                 // up vertically.
-                Size test = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null);
-                double sliderLabelWidth = test.Width;
-                test = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null);
-                double valuePickerWidth = test.Width + 20;
+                double sliderLabelWidth = TextUtils.GetTextSize("**Spacing**", 200, _baseFontSize, null).Width;
+                double valuePickerWidth = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null).Width + 20;
                 // Seven columns: label, spacer, dec, slider (star), inc, spacer, value picker.
                 // Columns 1 and 5 stay empty as gaps.
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(sliderLabelWidth, GridUnitType.Absolute) });
@@ -792,10 +790,8 @@ namespace MARRS
                 micRotation.Children.Add(_micRotationPicker, 6, 0);
 
                 //Create left mic pattern row
-                test = TextUtils.GetTextSize("*Right*pattern*", 200, _baseFontSize, null);
-                double rightPatternWidth = test.Width;
-                test = TextUtils.GetTextSize("*Super*Cardioid*", 200, _baseFontSize, null);
-                double leftPatternPickerWidth = test.Width + 20;
+                double rightPatternWidth = TextUtils.GetTextSize("*Right*pattern*", 200, _baseFontSize, null).Width;
+                double leftPatternPickerWidth = TextUtils.GetTextSize("*Super*Cardioid*", 200, _baseFontSize, null).Width + 20;
                 Grid leftPattern = new Grid
                 {
                     ColumnSpacing = 0,
@@ -840,8 +836,7 @@ namespace MARRS
 
                 // There is no label column here, because labels sit on their own rows in
                 // micConfigGrid.
-                Size test = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null);
-                double valuePickerWidth = test.Width + 20;
+                double valuePickerWidth = TextUtils.GetTextSize("*0.99*m*", 200, _baseFontSize, null).Width + 20;
                 // Five columns: dec, slider (star), inc, spacer, value picker. The gap sits
                 // between inc and the picker.
                 micSpacing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(horizontalButtonWidth, GridUnitType.Absolute) });
@@ -892,8 +887,7 @@ namespace MARRS
                 micRotation.Children.Add(_micRotationInc, 2, 0);
                 micRotation.Children.Add(_micRotationPicker, 4, 0);
 
-                test = TextUtils.GetTextSize("*Super*Cardioid*", 200, _baseFontSize, null);
-                double leftPatternPickerWidth = test.Width + 20;
+                double leftPatternPickerWidth = TextUtils.GetTextSize("*Super*Cardioid*", 200, _baseFontSize, null).Width + 20;
                 Grid leftPattern = new Grid
                 {
                     ColumnSpacing = 0,
