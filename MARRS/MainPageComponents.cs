@@ -218,6 +218,25 @@ namespace MARRS
             }
         }
 
+        /// <summary>
+        /// Fills micConfigGrid with the layout of the current mode.
+        /// </summary>
+        protected void FillMicLayout()
+        {
+            if (_isAuto)
+            {
+                FillAutoLayout();
+                return;
+            }
+            // FillAutoLayout may have hidden the manual rotation controls.
+            _micRotationSlider.IsVisible = true;
+            _micRotationDec.IsVisible = true;
+            _micRotationInc.IsVisible = true;
+            _micRotationPicker.IsVisible = true;
+            _micRotationValLabel.IsVisible = false;
+            FillManualLayout();
+        }
+
         protected void IsFlyoutMenuVisible(bool isVisible)
         {
             _flyoutMenu.IsVisible = isVisible;
@@ -476,20 +495,7 @@ namespace MARRS
                 _isAuto = _isAutoModeSwitch.IsToggled;
                 CreatePerceivedViewGrid();
                 CreateMicConfigGrid();
-                if (_isAuto)
-                {
-                    FillAutoLayout();
-                }
-                else
-                {
-                    // FillAutoLayout may have hidden the manual rotation controls.
-                    _micRotationSlider.IsVisible = true;
-                    _micRotationDec.IsVisible = true;
-                    _micRotationInc.IsVisible = true;
-                    _micRotationPicker.IsVisible = true;
-                    _micRotationValLabel.IsVisible = false;
-                    FillManualLayout();
-                }
+                FillMicLayout();
                 OnArrayChanged();
             };
             _isAutoPitchSwitch.Toggled += (s, e) =>

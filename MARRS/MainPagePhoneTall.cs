@@ -71,14 +71,7 @@ namespace MARRS
                 }
                 // After re-parenting, the mic rows are rebuilt in the layout of the current mode.
                 CreateMicConfigGrid();
-                if (_isAuto)
-                {
-                    FillAutoLayout();
-                }
-                else
-                {
-                    FillManualLayout();
-                }
+                FillMicLayout();
             };
             // Graph view handler. Graph view has no auto-mode layout, so auto mode is switched off
             // first. Toggling the switch may also run that switch's handler before the rebuild

@@ -60,14 +60,7 @@ namespace MARRS
                 }
 
                 CreateMicConfigGrid();
-                if (_isAuto)
-                {
-                    FillAutoLayout();
-                }
-                else
-                {
-                    FillManualLayout();
-                }
+                FillMicLayout();
             };
             _flyoutMenu.OnGraphClick += (s, e) =>
             {

@@ -72,14 +72,7 @@ namespace MARRS
         // These three calls depend on _isSourceView, so they run after the grid has been rebuilt.
         CreateMicConfigGrid();
         CreateGraphControlGrid();
-        if (_isAuto)
-        {
-          FillAutoLayout();
-        }
-        else
-        {
-          FillManualLayout();
-        }
+        FillMicLayout();
       };
 
       _flyoutMenu.OnGraphClick += (s, e) =>

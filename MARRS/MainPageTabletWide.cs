@@ -68,14 +68,7 @@ namespace MARRS
 				// which both of these read.
 				CreateMicConfigGrid();
 				CreateGraphControlGrid();
-				if (_isAuto)
-				{
-					FillAutoLayout();
-				}
-				else
-				{
-					FillManualLayout();
-				}
+				FillMicLayout();
 			};
 
 
