@@ -43,17 +43,8 @@ namespace MARRS
         public Line(Vector start, Vector normal, double length)
         {
             _start = new Vector(start);
-
-           
-            _normal = new Vector(normal);
-            _end = new Vector(0, 0, 0);
-
-            _normal.Normalize();
             _length = length;
-            Vector scaled = new Vector(_normal);
-            scaled.Multiply(_length);
-            _end = _start.Sum(scaled);
-
+            setNormal(normal);
         }
 
         //Accessors
